@@ -38,6 +38,8 @@ namespace Calendar {
             // highlight.
             m.CurrentIndex = CurrentMonth - 1;
             _currentMonth = CurrentMonth - 1;
+            // MarkActive skips a month that is already active, as January (0) is at start.
+            _allMonths[_currentMonth].BackgroundColor = Color.YellowGreen;
             MarkActive(_currentMonth);
         }
 
