@@ -89,7 +89,6 @@ namespace Phone
                 default:
                     return Say("Unknown command: " + command);
             }
-            RunTimers();
             ShowTopPage();
             PrintScreen();
             return true;
