@@ -22,8 +22,8 @@ namespace Calendar {
             // month.
             if (DateTime.Now.Year == 2020)
                 CurrentMonth = 1;
-            m = new ModelData();
-            Carousel.BindingContext = m;
+            Model = new ModelData();
+            Carousel.BindingContext = Model;
             // Buttons are found by the names CalendarPages1 to CalendarPages12, so _allMonths[k]
             // is the button for 0-based month k, and MarkActive relies on that order.
             for (int i = 1; i < 13; i++)
@@ -36,7 +36,7 @@ namespace Calendar {
             }
             // Index 0 is January, so the 1-based month is reduced by one for the carousel and the
             // highlight.
-            m.CurrentIndex = CurrentMonth - 1;
+            Model.CurrentIndex = CurrentMonth - 1;
             _currentMonth = CurrentMonth - 1;
             // MarkActive skips a month that is already active, as January (0) is at start.
             _allMonths[_currentMonth].BackgroundColor = Color.YellowGreen;
@@ -45,7 +45,7 @@ namespace Calendar {
 
         public List<string> MonthNames => _monthNames;
 
-        public ModelData m { get; set; }
+        public ModelData Model { get; set; }
 
         #endregion
 
@@ -139,23 +139,23 @@ namespace Calendar {
         }
         private void PreviousMonth(object sender, System.EventArgs e)
         {
-            var currentIndex = m.CurrentIndex;
+            var currentIndex = Model.CurrentIndex;
             currentIndex--;
             // Stepping back from January wraps round to December.
             if (currentIndex < 0)
                 currentIndex = 11;
-            m.CurrentIndex = currentIndex;
+            Model.CurrentIndex = currentIndex;
             MarkActive(currentIndex);
         }
 
         private void NextMonth(object sender, System.EventArgs e)
         {
-            var currentIndex = m.CurrentIndex;
+            var currentIndex = Model.CurrentIndex;
             currentIndex++;
             // Stepping forward from December wraps round to January.
             if (currentIndex > 11)
                 currentIndex = 0;
-            m.CurrentIndex = currentIndex;
+            Model.CurrentIndex = currentIndex;
             MarkActive(currentIndex);
         }
 
@@ -169,13 +169,13 @@ namespace Calendar {
                 return;
             }
             aMonth--;
-            m.CurrentIndex = aMonth;
+            Model.CurrentIndex = aMonth;
             MarkActive(aMonth);
         }
 
         private void ToCurrentMonth(object sender, System.EventArgs e)
         {
-            m.CurrentIndex = _currentMonth;
+            Model.CurrentIndex = _currentMonth;
             MarkActive(_currentMonth);
         }
 
