@@ -7,17 +7,17 @@ namespace Calendar
 
     public class ModelData : INotifyPropertyChanged
 	{
-		int _currentMonth;
+		int _currentIndex;
 		String PropertyName;
 		public event PropertyChangedEventHandler PropertyChanged;
 		public List<StringData> uris { get; set; }
 		public int CurrentIndex { 
 			get { 
-				return _currentMonth; 
+				return _currentIndex; 
 			} 
 			set 
 			{
-				_currentMonth = value;  
+				_currentIndex = value;  
 				// Raises the event on every set, even when the value is unchanged.
 				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(PropertyName));
             } 
